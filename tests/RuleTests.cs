@@ -6,7 +6,7 @@ using Xunit;
 namespace RVS.DAL.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the round trips rest on.
     /// </summary>
     public class RuleTests
     {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Google.Protobuf.WellKnownTypes;
 using RVS.Model;
 using Xunit;
@@ -7,9 +6,9 @@ using Xunit;
 namespace RVS.DAL.Tests
 {
     /// <summary>
-    /// One round trip a job, through the DAL's own calls.
+    /// One round trip for each DAL class, through its own calls.
     /// </summary>
-    public class JobTests
+    public class RoundTripTests
     {
         [Fact]
         public void Alarms_AddDealWithQueryDelete()
